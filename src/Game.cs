@@ -34,6 +34,9 @@ public class Game : MonoBehaviour
 
 	public float timeScale = 1f;
 
+	public int enemyLayerNum = 11;
+	public int hitableLayerNum = 10;
+
 	void Awake()
 	{
 		Game.Instance = this;
@@ -152,6 +155,13 @@ public class Game : MonoBehaviour
 	public void Win(int result, float time)
 	{
 		state = GameState.Win;
+		LevelsManager.SetLevelComplete(LevelsManager.CurrentLevel, result, time);
+		resultTimeLabel.text = Timer.ToString(time);
+		bestTimeLabel.text = Timer.ToString(LevelsManager.GetLevelTime(LevelsManager.CurrentLevel));
+		for (int i = 0; i < starSprites.Length; i++)
+		{
+			starSprites[i].spriteName = (result > i) ? "star" : "star_empty";
+		}
 	}
 
 	public void Lose()
@@ -181,9 +191,9 @@ public class Game : MonoBehaviour
     {
 		OSHookBridge.TryToShowBanner ();
 		UISounds.PlayClick();
-		// A win advances CurrentLevel before the picker opens, so the picker centres on the next
-		// level.
-		if (state == GameState.Win) {
+		// A win below the last level advances CurrentLevel before the picker opens, so the picker
+		// centres on the next level.
+		if (state == GameState.Win && LevelsManager.CurrentLevel < 2) {
 			LevelsManager.CurrentLevel++;
 		}
 		Application.LoadLevel("SelectLevel");
@@ -192,9 +202,9 @@ public class Game : MonoBehaviour
 	public void NextLevel()
 	{
 		UISounds.PlayClick();
-		// Only from CurrentLevel 0 does this go on to the next level. From level 1 or above it
-		// returns to the picker.
-		if (LevelsManager.CurrentLevel < 1) {
+		// From levels 0 and 1 this goes on to the next level. From the last level, 2, it returns
+		// to the picker.
+		if (LevelsManager.CurrentLevel < 2) {
 			LevelsManager.CurrentLevel++;
 			Application.LoadLevel("Loading");
 		} else {

@@ -18,6 +18,9 @@ public class MainMenu : MonoBehaviour {
 		}
 		soundButtonOn.SetActive(Sounds.SoundEnabled);
 		soundButtonOff.SetActive(!Sounds.SoundEnabled);
+		musicButtonOn.SetActive(Sounds.MusicEnabled);
+		musicButtonOff.SetActive(!Sounds.MusicEnabled);
+		audioSource.mute = !Sounds.MusicEnabled;
 	}
 	
 	void Update()
@@ -65,6 +68,7 @@ public class MainMenu : MonoBehaviour {
 		musicButtonOn.SetActive(false);
 		musicButtonOff.SetActive(true);
 		Sounds.MusicEnabled = false;
+		audioSource.mute = true;
 	}
 
 	public void OnMusicOffButton()
@@ -73,5 +77,6 @@ public class MainMenu : MonoBehaviour {
 		musicButtonOn.SetActive(true);
 		musicButtonOff.SetActive(false);
 		Sounds.MusicEnabled = true;
+		audioSource.mute = false;
 	}
 }
