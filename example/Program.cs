@@ -94,20 +94,14 @@ game.Win(2, 75.3f);
 Engine.Frame();
 Console.WriteLine("9. Win: time " + game.resultTimeLabel.text + ", best " + game.bestTimeLabel.text + ", stars " + game.starSprites[0].spriteName + " " + game.starSprites[1].spriteName + " " + game.starSprites[2].spriteName);
 game.NextLevel();
-Engine.Frame(5);
-Scenes.Find<Loading>("Loading").TapToContinue();
-Engine.Frame(2);
-game = Scenes.Find<Game>("Game");
+game = ThroughLoading();
 Console.WriteLine("9. Next: " + Application.loadedLevelName);
 game.Play();
 game.Lose();
 Engine.Frame();
 Console.WriteLine("9. Lose: lose GUI " + game.loseGUI.activeSelf);
 game.Restart();
-Engine.Frame(5);
-Scenes.Find<Loading>("Loading").TapToContinue();
-Engine.Frame(2);
-game = Scenes.Find<Game>("Game");
+game = ThroughLoading();
 Console.WriteLine("9. Restart: " + Application.loadedLevelName);
 game.Win(3, 60);
 game.LoadMenu();
@@ -118,4 +112,12 @@ Console.WriteLine("9. Menu after a win: picker label " + picker.currentLevelLabe
 Input.SetKey(KeyCode.Escape, false);
 Engine.Frame(2);
 Console.WriteLine("6. Back: " + Application.loadedLevelName + ", Continue shown " + Scenes.Find<MainMenu>("MainMenu").continueButton.activeSelf);
-Console.WriteLine("15. Click sound: one UISounds kept across loads, last clip " + Scenes.Find<AudioSource>("UISounds(Clone)").clip.name);
+Console.WriteLine("15. Click sound: UISounds kept across loads, last clip " + Scenes.Find<AudioSource>("UISounds(Clone)").clip.name);
+
+// Waits out the loading screen, taps it, and returns the loaded level's Game.
+static Game ThroughLoading() {
+	Engine.Frame(5);
+	Scenes.Find<Loading>("Loading").TapToContinue();
+	Engine.Frame(2);
+	return Scenes.Find<Game>("Game");
+}
