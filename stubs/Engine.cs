@@ -358,7 +358,7 @@ namespace UnityEngine {
 			Engine.loading = true;
 			scenes[loadedLevelName]();
 			Engine.loading = false;
-			foreach (GameObject g in GameObject.all.ToList()) { g.Wake(); }
+			foreach (GameObject g in GameObject.all.Where(g => g.transform.parent == null).ToList()) { g.Wake(); }
 		}
 	}
 
