@@ -53,6 +53,8 @@ public class Base : MonoBehaviour {
 
 	void FixedUpdate () {
 		
+		// A player body destroyed or deactivated inside gets no exit event, so it leaves the list here.
+		playerColliders.RemoveAll(c => c == null || !c.gameObject.activeInHierarchy);
 		isPlayer = playerColliders.Count > 0;
 		
 		// catcher only ever becomes player or none here, so the enemy and all values are never

@@ -101,7 +101,7 @@ public class LevelTests {
 	}
 	
 	[Fact]
-	public void CapturePointFillsWhileThePlayerIsInsideAndEmptiesWhenLeft() {
+	public void CapturePointFillsWhileThePlayerIsInsideAndEmptiesWhenLeftOrGone() {
 		Play("Level00");
 		Base capturePoint = Scenes.Find<Base>("Base");
 		Collider player = Scenes.Find<Collider>("Player");
@@ -113,6 +113,12 @@ public class LevelTests {
 		Assert.Equal(0.25f, capturePoint.catchProgressBarSprite.fillAmount, 2);
 		Engine.Frame(30);
 		Assert.False(capturePoint.catchProgressBar.activeSelf);
+		capturePoint.gameObject.SendMessage("OnTriggerStay", player);
+		Engine.Frame(26);
+		player.gameObject.SetActive(false);
+		Engine.Frame(30);
+		Assert.False(capturePoint.catchProgressBar.activeSelf);
+		player.gameObject.SetActive(true);
 		capturePoint.gameObject.SendMessage("OnTriggerStay", player);
 		Engine.Frame(103);
 		Assert.Equal(Base.BaseCatcher.player, capturePoint.owner);
