@@ -71,29 +71,29 @@ public class Bullet : MonoBehaviour {
 				
 				for (int i = 0; i < neighbors.Length; i++) {
 					if (neighbors[i].attachedRigidbody == null) { continue; }
-					bool isFreeRigidbody = false;
+					bool isDamagedRigidbody = false;
 					// One body may own several colliders. Each rigidbody is damaged once.
 					foreach (Rigidbody rb in neighborsRigid) {
 						if (neighbors[i].attachedRigidbody == rb) {
-							isFreeRigidbody = true;
+							isDamagedRigidbody = true;
 							break;
 						}
 					}
-					if (!isFreeRigidbody) {
+					if (!isDamagedRigidbody) {
 						float neighborsDistance = Vector3.Distance(neighbors[i].attachedRigidbody.transform.position, newPos);
 						
-						Vector3 neighbordHitDirection = (neighbors[i].attachedRigidbody == hit.collider.attachedRigidbody ? transform.forward : (neighbors[i].attachedRigidbody.transform.position - newPos).normalized); 
+						Vector3 neighborHitDirection = (neighbors[i].attachedRigidbody == hit.collider.attachedRigidbody ? transform.forward : (neighbors[i].attachedRigidbody.transform.position - newPos).normalized); 
 						
 						// The directly hit body takes full damage. Others fall off linearly by
 						// distance to their transform, e.g. damage 100, radius 5, distance 2 gives
 						// 60.
-						float e = (neighbors[i].attachedRigidbody == hit.collider.attachedRigidbody ? damage : damage * invExplRadius * Mathf.Clamp(explosionRadius - neighborsDistance, 0.0f, explosionRadius));
+						float neighborDamage = (neighbors[i].attachedRigidbody == hit.collider.attachedRigidbody ? damage : damage * invExplRadius * Mathf.Clamp(explosionRadius - neighborsDistance, 0.0f, explosionRadius));
 						
-						neighbors[i].attachedRigidbody.gameObject.SendMessage("Hit", e);
+						neighbors[i].attachedRigidbody.gameObject.SendMessage("Hit", neighborDamage);
 						
 						// The impulse is 2000 scaled by the damage fraction, so a direct hit
 						// pushes with 2000.
-						neighbors[i].attachedRigidbody.AddForceAtPosition(2000.0f * e * neighbordHitDirection / damage , newPos, ForceMode.Impulse);
+						neighbors[i].attachedRigidbody.AddForceAtPosition(2000.0f * neighborDamage * neighborHitDirection / damage , newPos, ForceMode.Impulse);
 						
 						neighborsRigid.Add(neighbors[i].attachedRigidbody);
 					}

@@ -71,27 +71,27 @@ public class EnemyBullet : MonoBehaviour {
 				
 				for (int i = 0; i < neighbors.Length; i++) {
 					if (neighbors[i].attachedRigidbody == null) { continue; }
-					bool isFreeRigidbody = false;
+					bool isDamagedRigidbody = false;
 					// Deduplicates rigidbodies, because one body may have several colliders.
 					foreach (Rigidbody rb in neighborsRigid) {
 						if (neighbors[i].attachedRigidbody == rb) {
-							isFreeRigidbody = true;
+							isDamagedRigidbody = true;
 							break;
 						}
 					}
-					if (!isFreeRigidbody) {
+					if (!isDamagedRigidbody) {
 						float neighborsDistance = Vector3.Distance(neighbors[i].attachedRigidbody.transform.position, newPos);
 						
-						Vector3 neighbordHitDirection = (neighbors[i].attachedRigidbody == hit.collider.attachedRigidbody ? transform.forward : (neighbors[i].attachedRigidbody.transform.position - newPos).normalized); 
+						Vector3 neighborHitDirection = (neighbors[i].attachedRigidbody == hit.collider.attachedRigidbody ? transform.forward : (neighbors[i].attachedRigidbody.transform.position - newPos).normalized); 
 						
 						// Falloff example: damage 40, radius 4, body 1 away gives 30. The directly
 						// hit body takes the full 40.
-						float e = (neighbors[i].attachedRigidbody == hit.collider.attachedRigidbody ? damage : damage * invExplRadius * Mathf.Clamp(explosionRadius - neighborsDistance, 0.0f, explosionRadius));
+						float neighborDamage = (neighbors[i].attachedRigidbody == hit.collider.attachedRigidbody ? damage : damage * invExplRadius * Mathf.Clamp(explosionRadius - neighborsDistance, 0.0f, explosionRadius));
 						
-						neighbors[i].attachedRigidbody.gameObject.SendMessage("Hit", e);
+						neighbors[i].attachedRigidbody.gameObject.SendMessage("Hit", neighborDamage);
 						
 						// Impulse is 2000 times the damage fraction.
-						neighbors[i].attachedRigidbody.AddForceAtPosition(2000.0f * e * neighbordHitDirection / damage , newPos, ForceMode.Impulse);
+						neighbors[i].attachedRigidbody.AddForceAtPosition(2000.0f * neighborDamage * neighborHitDirection / damage , newPos, ForceMode.Impulse);
 						
 						neighborsRigid.Add(neighbors[i].attachedRigidbody);
 					}
