@@ -156,14 +156,14 @@ public class Base : MonoBehaviour {
 	
 	
 	private void CheckCollListIn(Collider other, List<Collider> collList) {
-		bool isForeign = false;
+		bool isListed = false;
 		foreach (Collider c in collList) {
 			if (c == other) {
-				isForeign = true;
+				isListed = true;
 				break;
 			}
 		}
-		if (!isForeign) {
+		if (!isListed) {
 			collList.Add(other);
 		}
 	}

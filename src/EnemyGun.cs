@@ -54,13 +54,13 @@ public class EnemyGun : MonoBehaviour {
 			Vector3 tv = transform.InverseTransformDirection(turret.forward); // Вектор башни
 			// The target and turret directions are projected onto the local XZ plane to measure
 			// yaw alone.
-			Vector2 tv2 = new Vector2(rv.x, rv.z);
-			Vector2 tv3 = new Vector2(tv.x, tv.z);
-			float angle = Vector2.Angle(tv2, tv3);
+			Vector2 targetXZ = new Vector2(rv.x, rv.z);
+			Vector2 turretXZ = new Vector2(tv.x, tv.z);
+			float angle = Vector2.Angle(targetXZ, turretXZ);
 			tv = transform.InverseTransformDirection(turret.right); // Вектор башни
-			Vector2 tv4 = new Vector2(tv.x, tv.z);
+			Vector2 turretRightXZ = new Vector2(tv.x, tv.z);
 			// The sign of the dot with turret.right tells which side the target is on.
-			float right = Vector2.Dot(tv4, tv2);
+			float right = Vector2.Dot(turretRightXZ, targetXZ);
 			
 			// The step is capped at the remaining angle so it cannot overshoot, e.g. 90°/s at 0.02
 			// s gives 1.8°.
