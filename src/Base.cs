@@ -131,7 +131,7 @@ public class Base : MonoBehaviour {
 	void OnTriggerEnter(Collider other) {
 		// The layer is read from the rigidbody's object, so every entering collider must have an
 		// attached rigidbody.
-		if (other.collider.attachedRigidbody.gameObject.layer == playerLayer) {
+		if (other.attachedRigidbody.gameObject.layer == playerLayer) {
 			CheckCollListIn(other, playerColliders);
 		}
 	}
@@ -141,14 +141,14 @@ public class Base : MonoBehaviour {
 	/// only once.
 	/// </summary>
 	void OnTriggerStay(Collider other) {
-		if (other.collider.attachedRigidbody.gameObject.layer == playerLayer) {
+		if (other.attachedRigidbody.gameObject.layer == playerLayer) {
 			CheckCollListIn(other, playerColliders);
 		}
 	}
 	
 	
 	void OnTriggerExit(Collider other) {
-		if (other.collider.attachedRigidbody.gameObject.layer == playerLayer) {
+		if (other.attachedRigidbody.gameObject.layer == playerLayer) {
 			CheckCollListOut(other, playerColliders);
 		}
 	}

@@ -118,7 +118,7 @@ public class EnemyBullet : MonoBehaviour {
 			
 			// Instantiate bullet hit particle
 			if (hitParticlePrefab != null) {
-				GameObject part = (GameObject)Instantiate(hitParticlePrefab, hit.point, Quaternion.identity);
+				Instantiate(hitParticlePrefab, hit.point, Quaternion.identity);
 			}
 			
 			boom = true;

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -105,11 +104,11 @@ public class EnemyGun : MonoBehaviour {
 		}
 		timer = bulletReloadTime;
 		
-		GameObject prt = (GameObject)Instantiate(shootParticlePrefab, particlePoint.transform.position, particlePoint.transform.rotation);
+		Instantiate(shootParticlePrefab, particlePoint.position, particlePoint.rotation);
 		
 		GameObject b = (GameObject)Instantiate(bulletPref, shootPoint.position, shootPoint.rotation);
 		// Flight direction is taken from the gun, not from shootPoint's rotation.
-		b.GetComponent<EnemyBullet>().direction = gun.transform.forward;
+		b.GetComponent<EnemyBullet>().direction = gun.forward;
 		
 		if (Sounds.SoundEnabled) {
 			audioSource.PlayOneShot(shootSound, shootSoundVolume);
